@@ -153,10 +153,10 @@ public class GameManager : MonoBehaviour
         chest.setBallCount(remainingBallCount);
         UIManager.instance.updateProgress(levelCompleteProgress);
 
-        // After six cleared stages the progress display shows 0, while levelCompleteProgress keeps
-        // counting.
+        // After six cleared stages the progress display shows 0 and the count starts again.
         if (levelCompleteProgress >= 6)
         {
+            levelCompleteProgress = 0;
             UIManager.instance.updateProgress(0);
         }
     }
