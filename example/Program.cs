@@ -128,6 +128,7 @@ public static class Program
             bool numbered = words.Length > 1 && float.TryParse(words[1], out number);
             int frames = 1;
             UIManager ui = UIManager.instance;
+            // A command that takes a number is matched with a space after its name.
             switch (words.FirstOrDefault() + (numbered ? " " : ""))
             {
                 case "start":
