@@ -22,11 +22,6 @@ namespace UnityEngine
             {
                 Component copy = (Component)component.MemberwiseClone();
                 copy.gameObject = clone;
-                if (copy is MonoBehaviour behaviour)
-                {
-                    behaviour.awoken = false;
-                    behaviour.started = false;
-                }
                 clone.components.Add(copy);
             }
             foreach (Transform child in original.transform.children)
@@ -197,7 +192,6 @@ namespace UnityEngine
 
         public static void Clear()
         {
-            scene.ForEach(o => o.inScene = false);
             scene.Clear();
             calls.Clear();
             click = null;
