@@ -36,6 +36,12 @@ public class AdManager : MonoBehaviour
                 onIncentivizedAdSuccess();
             }
 
+            // A video closed early or not shown is used up too, so another is fetched.
+            if (adState.Equals("incentivized_result_incomplete") || adState.Equals("failed"))
+            {
+                fetchIncentivizedAd();
+            }
+
             if (adState.Equals("available"))
             {
             }

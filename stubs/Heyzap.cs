@@ -80,14 +80,18 @@ namespace Heyzap
             return available;
         }
 
-        // The video plays to its end; another needs a new Fetch.
+        // Set to have the player close the next video before its end.
+        public static bool closedEarly;
+
+        // The video plays to its end, or is closed early; another needs a new Fetch.
         public static void Show()
         {
             if (available)
             {
                 available = false;
-                Console.WriteLine("[ads] rewarded video watched");
-                listener?.Invoke("incentivized_result_complete", null);
+                Console.WriteLine(closedEarly ? "[ads] rewarded video closed early" : "[ads] rewarded video watched");
+                listener?.Invoke(closedEarly ? "incentivized_result_incomplete" : "incentivized_result_complete", null);
+                closedEarly = false;
             }
         }
     }

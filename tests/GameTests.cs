@@ -192,6 +192,10 @@ public class GameTests
     {
         Launch();
         GameOver();
+        HZIncentivizedAd.closedEarly = true;
+        AdManager.instance.ShowIncentivizedAdForExtraBalls();
+        Run(0);
+        Assert.True(UI.extraBallPanel.activeSelf);
         AdManager.instance.ShowIncentivizedAdForExtraBalls();
         Run(0);
         Assert.Equal("x 3", Chest.ballCountText.text);
