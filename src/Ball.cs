@@ -12,21 +12,21 @@ public class Ball : MonoBehaviour
     /// </summary>
     public void shoot(Vector2 clickPos)
     {
-        float temp = 200;
+        float verticalMultiplier = 200;
         if (clickPos.y > 2)
         {
-            temp = 100;
+            verticalMultiplier = 100;
         }
         else if(clickPos.y > 1)
         {
-            temp = 200;
+            verticalMultiplier = 200;
         }
         else if (clickPos.y < 0)
         {
-            temp = 50;
+            verticalMultiplier = 50;
         }
 
-        this.GetComponent<Rigidbody>().AddForce(new Vector3(100 * clickPos.x, 100 + temp * clickPos.y, 1000));
+        this.GetComponent<Rigidbody>().AddForce(new Vector3(100 * clickPos.x, 100 + verticalMultiplier * clickPos.y, 1000));
     }
 
     void Update()

@@ -108,10 +108,10 @@ public class GameManager : MonoBehaviour
     {
         GameObject ball = Instantiate(ballPrefab);
         ball.SetActive(true);
-        Ball temp = ball.GetComponent<Ball>();
-        temp.shoot(clickPos);
+        Ball ballComponent = ball.GetComponent<Ball>();
+        ballComponent.shoot(clickPos);
 
-        ballList.Add(temp);
+        ballList.Add(ballComponent);
 
         remainingBallCount--;
         chest.setBallCount(remainingBallCount);

@@ -180,14 +180,14 @@ public class UIManager : MonoBehaviour
 
     private string secondsToText(Single time)
     {
-        TimeSpan time2 = TimeSpan.FromSeconds(time);
+        TimeSpan timeSpan = TimeSpan.FromSeconds(time);
         // Hours appear only from 3600 seconds on; below that the text is minutes and seconds, e.g.
         // 75.4 becomes "01:15".
         if (time >= 60*60)
         {
-            return string.Format("{0:D2}:{1:D2}:{2:D2}", time2.Hours, time2.Minutes, time2.Seconds);
+            return string.Format("{0:D2}:{1:D2}:{2:D2}", timeSpan.Hours, timeSpan.Minutes, timeSpan.Seconds);
         }
-        return string.Format("{0:D2}:{1:D2}", time2.Minutes, time2.Seconds);
+        return string.Format("{0:D2}:{1:D2}", timeSpan.Minutes, timeSpan.Seconds);
     }
 
     public void restartClicked()
